@@ -112,7 +112,7 @@ namespace TriviaRetriever
             } else {
                 // We're in here because this is at least the second login...so use the logged in user ID to look up
                 // stored username and password.
-                D::DataRow LoggedInOne = TRTables.Instance.Users.AsEnumerable().First( dr => dr.Field<int>( "customers_id" ) == Properties.Settings.Default.UserID );
+                D::DataRow LoggedInOne = TRTables.Instance.Users.AsEnumerable().First( dr => dr.Field<int>( "customers_id" ) == TriviaRetriever.Properties.Settings.Default.UserID );
 
                 // The First lookup above throws if the stored UserID has no row in Users. A DBNull
                 // column comes back as null here.

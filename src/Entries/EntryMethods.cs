@@ -11,7 +11,7 @@ namespace TriviaRetriever.Entries
 		/// <summary>
 		/// Offline mode, no matching row or a failed field conversion all return default(T).
 		/// </summary>
-		internal static T Get<T, T2>( DataTable Table, String whereField, T2 equalsVal, String getField)
+		internal static T Get<T, T2>( this DataTable Table, String whereField, T2 equalsVal, String getField)
 		{
 			try
 			{

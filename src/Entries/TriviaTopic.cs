@@ -5,8 +5,6 @@ using WPFTools;
 using System.IO;
 using System.Data;
 using Coms;
-using Tools.StringTools;
-using Tools.FileTools;
 using System.ComponentModel;
 
 namespace TriviaRetriever.Entries
