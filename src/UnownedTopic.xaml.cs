@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace TriviaRetriever
@@ -8,10 +9,17 @@ namespace TriviaRetriever
     public partial class UnownedTopic : UserControl
     {
         /// <summary>
-        /// Boilerplate initialization.
+        /// Raised with the Select All CheckBox as sender when it is clicked, namely for TopicCatalog.
+        /// </summary>
+        public event RoutedEventHandler SelectAll;
+
+        /// <summary>
+        /// Boilerplate initialization, hand the CheckBox's clicks upward.
         /// </summary>
         public UnownedTopic () {
             InitializeComponent();
+
+            this.chkSelectAll.Click += ( S, E ) => this.SelectAll?.Invoke( S, E );
         }
     }
 }
