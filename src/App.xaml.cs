@@ -171,10 +171,6 @@ namespace TriviaRetriever
             // To our office inbox.
             MailAddress To = new MailAddress( "office@trivia-service.example", "Sam Sample" );
 
-            // Built for every code, not only those that send mail. MailAddress throws on a null,
-            // empty or malformed Username, and this runs outside the try below.
-            MailAddress CC = new MailAddress( TRCore.Username, TRCore.LoggedInUser?.ToString() ?? String.Empty );
-
             // Now, display some notification icons.
             // We have no internet connection...
             MailMessage Message;
@@ -228,7 +224,7 @@ namespace TriviaRetriever
                         Subject = TRCore.LoggedInUser?.ToString() + " Trivia Set Download Attempted While Status == 0 (Bad Card)",
                         IsBodyHtml = false
                     };
-                    Message.CC.Add( CC );
+                    Message.CC.Add( new MailAddress( TRCore.Username, TRCore.LoggedInUser?.ToString() ?? String.Empty ) );
 
                     Toasts.Add( Coms.Email.Instance.SendMailAsync( Message ).DontBlock() );
 
@@ -292,7 +288,7 @@ namespace TriviaRetriever
                         Subject = TRCore.LoggedInUser?.ToString() + " Trivia Retriever encountered an error",
                         IsBodyHtml = false
                     };
-                    Message.CC.Add( CC );
+                    Message.CC.Add( new MailAddress( TRCore.Username, TRCore.LoggedInUser?.ToString() ?? String.Empty ) );
 
                     Toasts.Add( Coms.Email.Instance.SendMailAsync( Message ).DontBlock() );
                     // Started alongside the mail rather than after it; both are awaited in the

@@ -109,6 +109,7 @@ namespace TriviaRetriever {
             TRTables.ReadTables();
             switch (LoggedInUser.CustomerStatus) {
                 case 0:
+                    await OnOccurrence("CREDITCARDFAIL").DontBlock();
                     return "CREDITCARDFAIL";
                 case 2:
                     Exception E = null;
@@ -213,7 +214,7 @@ namespace TriviaRetriever {
         public static void RetrieveTriviaSet( SUBLEVEL SubscriberLevel ) {
             foreach (APPDIR appDir in Enum.GetValues( typeof( APPDIR ) ).Cast<APPDIR>().ToList()) {
                 string X86AppDir = AppDirs[(int)Convert.ChangeType( appDir, appDir.GetTypeCode() )];
-                string AppDir = AppDirs[(int)Convert.ChangeType( appDir, appDir.GetType() ) + 3];
+                string AppDir = AppDirs[(int)Convert.ChangeType( appDir, appDir.GetType() ) + 4];
                 if (Directory.Exists( X86AppDir ) || Directory.Exists( AppDir )) {
                     if (Directory.Exists( X86AppDir ))
                         AppDir = X86AppDir;

@@ -51,9 +51,9 @@ namespace TriviaRetriever.Entries
             foreach (var app in Enum.GetValues(typeof(APPDIR)).Cast<APPDIR>().ToList())
             {
                 string    app_dir_noempty       = TRCore.AppDirs[(int)Convert.ChangeType(app, app.GetTypeCode())];
-                // The alternate folder for each app sits three entries after its primary one in
+                // The alternate folder for each app sits four entries after its primary one in
                 // TRCore.AppDirs, so the enum's integer value indexes both.
-                string    app_dir_empty         = TRCore.AppDirs[(int)Convert.ChangeType(app, app.GetTypeCode()) + 3];
+                string    app_dir_empty         = TRCore.AppDirs[(int)Convert.ChangeType(app, app.GetTypeCode()) + 4];
                 bool      app_dir_exists        = Directory.Exists(app_dir_noempty);
                 bool      app_dir_empty_exists  = Directory.Exists(app_dir_empty);
 
@@ -74,15 +74,15 @@ namespace TriviaRetriever.Entries
                 }
             }
 
-            foreach (string trivia_file in GetTriviaSet("TLP"))
-            {
-                string on_remote_path    = $@"/{Topic}/TLP/{trivia_file}";
+            if (Directory.Exists(TRCore.AppDirs.Last()))
+                foreach (string trivia_file in GetTriviaSet("TLP"))
+                {
+                    string on_remote_path    = $@"/{Topic}/TLP/{trivia_file}";
 
-                FTP.FtpUrl               = "ftp.setstore.example/TriviaSetsForPurchase";
-                // TLP files always go to the last AppDirs entry, whether or not any app folder was
-                // found.
-                FTP.GetFile(on_remote_path, TRCore.AppDirs.Last(), trivia_file);
-            }
+                    FTP.FtpUrl               = "ftp.setstore.example/TriviaSetsForPurchase";
+                    // TLP files go to the last AppDirs entry, when that folder exists.
+                    FTP.GetFile(on_remote_path, TRCore.AppDirs.Last(), trivia_file);
+                }
 
             // then now for source
             foreach (string trivia_file in GetTriviaSet("Source"))
