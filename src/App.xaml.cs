@@ -183,7 +183,7 @@ namespace TriviaRetriever
                             TRSIcon.ShowCustomBalloon( new Popups.Offline(), 
                                 System.Windows.Controls.Primitives.PopupAnimation.Slide, 5000 );
                         } ) ).Task.DontBlock() );
-                    TRSIViewModel.LoggedIn = true;
+                    TRSIViewModel.LoggedIn = false;
                     break;
                 case "USERNOTFOUND":
                     Toasts.Add( 

@@ -31,9 +31,9 @@ using static TriviaRetriever.Properties.Settings;
 namespace TriviaRetriever {
     public class TRCore : IDisposable {
         private static string MyDocuments = System.Environment.GetFolderPath(Personal);
-        private static DispatcherTimer LoginTimer = new DispatcherTimer(TimeSpan.FromHours(1), DispatcherPriority.Background, async (S, E) => await Login().DontBlock(), Application.Current.Dispatcher);
-        private static DispatcherTimer DownloadTimer = new DispatcherTimer(TimeSpan.FromHours(8), DispatcherPriority.Background, async (S, E) => await DownloadTrivia(), Application.Current.Dispatcher);
-        private static DispatcherTimer ContentTimer = new DispatcherTimer(TimeSpan.FromHours(1), DispatcherPriority.Background, async (S, E) => await CheckForContent().DontBlock(), Application.Current.Dispatcher);
+        private static DispatcherTimer LoginTimer = new DispatcherTimer(TimeSpan.FromHours(1), DispatcherPriority.Background, async (S, E) => { try { await Login().DontBlock(); } catch (Exception Ex) { await Log(Ex.Message).DontBlock(); } }, Application.Current.Dispatcher);
+        private static DispatcherTimer DownloadTimer = new DispatcherTimer(TimeSpan.FromHours(8), DispatcherPriority.Background, async (S, E) => { try { await DownloadTrivia(); } catch (Exception Ex) { await Log(Ex.Message).DontBlock(); } }, Application.Current.Dispatcher);
+        private static DispatcherTimer ContentTimer = new DispatcherTimer(TimeSpan.FromHours(1), DispatcherPriority.Background, async (S, E) => { try { await CheckForContent().DontBlock(); } catch (Exception Ex) { await Log(Ex.Message).DontBlock(); } }, Application.Current.Dispatcher);
         private static string LogFile = Combine(System.Environment.GetFolderPath(Personal), "Trivia Retriever", "Logs", DateTime.Now.ToString("yyyy-MM-dd_hh-mm-ss") + ".txt");
         private static string Programs = System.Environment.GetFolderPath(ProgramFiles);
         private static string X86Programs = System.Environment.GetFolderPath(ProgramFilesX86);
@@ -83,7 +83,7 @@ namespace TriviaRetriever {
                 await OnOccurrence("USERNOTFOUND").DontBlock();
                 return;
             }
-            if (TRTables.Instance.Users.AsEnumerable().Count(row => row.Field<string>("customers_email_address").Equals(Username, StringComparison.InvariantCultureIgnoreCase) && row.Field<string>("customers_password").Equals(Password, StringComparison.InvariantCultureIgnoreCase)) == 0) {
+            if (TRTables.Instance.Users.AsEnumerable().Count(row => row.Field<string>("customers_email_address").Equals(Username, StringComparison.InvariantCultureIgnoreCase) && row.Field<string>("customers_password").Equals(Password, StringComparison.Ordinal)) == 0) {
                 await OnOccurrence("BADPASSWORD").DontBlock();
                 return;
             }
@@ -92,7 +92,7 @@ namespace TriviaRetriever {
             ContentTimer.Start();
             LoggedInUser = new User( TRTables.Instance.Users.AsEnumerable().
                                                              First(Row => Row.Field<string>("customers_email_address").Equals(Username, StringComparison.InvariantCultureIgnoreCase) &&
-                                                                          Row.Field<string>("customers_password").Equals(Password, StringComparison.InvariantCultureIgnoreCase)).Field<int>("customers_id") );
+                                                                          Row.Field<string>("customers_password").Equals(Password, StringComparison.Ordinal)).Field<int>("customers_id") );
             Default.UserID = LoggedInUser.ID;
             Default.Save();
             await OnOccurrence("LOGGEDIN").DontBlock();

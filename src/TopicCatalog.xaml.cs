@@ -76,8 +76,8 @@ namespace TriviaRetriever
 
 			// Purchase Succeeded,
 			// 1. Write to TopicSets, Transactions and TopicPurchases Tables.
-			Int32 NewTopicSetID = TRTables.Instance.TopicSets.AsEnumerable().Max(Row => Row.Field<Int32>("TriviaSetID")) + 1;
-			UInt32 NewTransactionTableID = TRTables.Instance.Transactions.AsEnumerable().Max(Row => Row.Field<UInt32>("id")) + 1;
+			Int32 NewTopicSetID = (TRTables.Instance.TopicSets.AsEnumerable().Max(Row => (Int32?)Row.Field<Int32>("TriviaSetID")) ?? 0) + 1;
+			UInt32 NewTransactionTableID = (TRTables.Instance.Transactions.AsEnumerable().Max(Row => (UInt32?)Row.Field<UInt32>("id")) ?? 0) + 1;
 
 			foreach(TriviaTopic dr in lbxUnownedTrivia.SelectedItems.Cast<TriviaTopic>()) {				
 				TRTables.Instance.TopicSets.Rows.Add(new Object[] { NewTopicSetID, dr.ID });
@@ -141,7 +141,8 @@ namespace TriviaRetriever
 
 			msg.Body = sb.ToString();
 
-			await Coms.Email.Instance.SendMailAsync(msg).DontBlock();
+			using (msg)
+				await Coms.Email.Instance.SendMailAsync(msg).DontBlock();
 		}
 
 		private async void DownloadContent(Object sender, EventArgs e)

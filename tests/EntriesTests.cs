@@ -34,12 +34,15 @@ namespace TriviaRetriever.Tests
 		}
 
 		[Fact]
-		public void PostDataSendsTheAddressOnlyWhenCityStateAndZipAreAllGiven()
+		public void PostDataEncodesItsValuesAndSendsTheAddressOnlyWhenCityStateAndZipAreAllGiven()
 		{
 			Assert.Equal("&FIRSTNAME=Ada&LASTNAME=Lovelace&STREET=&CITY=London&STATE=LDN&ZIP=N1&COMMENT1=MelleLix PayPal CC TriviaRetriever Purchase",
 				new User(9001).PostData);
-			Assert.Equal("&FIRSTNAME=FIRST NAME NOT GIVEN&LASTNAME=LAST NAME NOT GIVEN&STREET=&CITY=&STATE=&ZIP=&COMMENT1=MelleLix PayPal CC TriviaRetriever Purchase",
+			Assert.Equal("&FIRSTNAME=FIRST+NAME+NOT+GIVEN&LASTNAME=LAST+NAME+NOT+GIVEN&STREET=&CITY=&STATE=&ZIP=&COMMENT1=MelleLix PayPal CC TriviaRetriever Purchase",
 				new User(9002).PostData);
+			// Values are form-encoded, so an ampersand or a space stays inside its field.
+			Assert.Equal("&FIRSTNAME=Ann+%26+Bob&LASTNAME=Z&STREET=&CITY=New+York&STATE=NY&ZIP=10001&COMMENT1=MelleLix PayPal CC TriviaRetriever Purchase",
+				new User(9003).PostData);
 		}
 
 		[Fact]

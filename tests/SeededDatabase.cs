@@ -21,7 +21,7 @@ namespace TriviaRetriever.Tests
 			const string User = "INSERT INTO Users VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13)";
 			Run(User, 9001, "ada@example.test", "secret", "Ada", "Lovelace", "Engines Ltd", "London", "LDN", "N1", "UK", "555-0101", "555-0102", 5, 2);
 			Run(User, 9002, "bare@example.test", "pw", "", null, null, "Paris", null, "75001", null, null, null, 7, 1);
-			Run(User, 9003, "bronze@example.test", "pw", "B", "Z", null, null, null, null, null, null, null, 3, 1);
+			Run(User, 9003, "bronze@example.test", "pw", "Ann & Bob", "Z", null, "New York", "NY", "10001", null, null, null, 3, 1);
 			Run(User, 9004, "gold@example.test", "pw", "G", "D", null, null, null, null, null, null, null, 10, 1);
 			Run(User, 9005, "diamond@example.test", "pw", "D", "M", null, null, null, null, null, null, null, 50, 1);
 			Run(User, 9050, "buyer@example.test", "pw", "Bo", "Buyer", null, null, null, null, null, null, null, 5, 2);

@@ -63,7 +63,7 @@ namespace TriviaRetriever.Controls
 				{
 					int expYear = this.nudExpYear.Value ?? 1900;
 					int expMonth = this.nudExpMonth.Value ?? 1;
-					if(new DateTime( expYear, expMonth, Math.Min( DateTime.Now.Day, DateTime.DaysInMonth( expYear, expMonth ) ) ) < DateTime.Now)
+					if(new DateTime( expYear, expMonth, Math.Min( DateTime.Now.Day, DateTime.DaysInMonth( expYear, expMonth ) ) ) < DateTime.Today)
 					{
 						Dialogues.CallDialog( "The card information you have provided suggests this card has expired. Please check the date and try again.", "Expired Card!", DialogType.Error, null, null, this );
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Web;
 
 using Tools;
 
@@ -108,13 +109,13 @@ namespace TriviaRetriever.Entries
 			get
 			{ //FIRSTNAME=x&LASTNAME=y&STREET=z&CITY=a&STATE=b&ZIP=cde&COMMENT1=fg
 				// Data starts with "&", and STREET is always sent empty.
-				String Data = "&FIRSTNAME=" + FirstName + "&LASTNAME=" + LastName + "&STREET=";
+				String Data = "&FIRSTNAME=" + HttpUtility.UrlEncode(FirstName) + "&LASTNAME=" + HttpUtility.UrlEncode(LastName) + "&STREET=";
 				// If any of city, state or zip is missing, all three are sent blank, so a partial
 				// address is never sent.
 				if (City.Contains("NOT GIVEN") || State.Contains("NOT GIVEN") || Zip.Contains("NOT GIVEN"))
 					Data += "&CITY=" + "&STATE=" + "&ZIP=";
 				else
-					Data += "&CITY=" + City + "&STATE=" + State + "&ZIP=" + Zip;
+					Data += "&CITY=" + HttpUtility.UrlEncode(City) + "&STATE=" + HttpUtility.UrlEncode(State) + "&ZIP=" + HttpUtility.UrlEncode(Zip);
 				Data += "&COMMENT1=MelleLix PayPal CC TriviaRetriever Purchase";
 
 				return Data;
