@@ -201,9 +201,9 @@ namespace TriviaRetriever {
             return FTP.DirectoryList("/").OrderByDescending(dir => dir).First();
         }
         static IEnumerable<string> GetTriviaSet(string AppAbbreviation, SUBLEVEL SubscriptionLevel) {
-            int IntLevel = (int)Convert.ChangeType(SubscriptionLevel, SubscriptionLevel.GetTypeCode());
+            int IntLevel = (int)SubscriptionLevel;
 
-            FTP.FtpUrl = $"{"ftp.trivia-sets.example/TriviaSets2"}/{GetMostRecentTriviaDir()}/{AppAbbreviation}";
+            FTP.FtpUrl = $"ftp.trivia-sets.example/TriviaSets2/{GetMostRecentTriviaDir()}/{AppAbbreviation}";
 
             foreach (string file in FTP.DirectoryList("/").Where(file => file.Contains(SubscriptionLevel.ToString())))
                 yield return file;
@@ -213,15 +213,15 @@ namespace TriviaRetriever {
         }
         public static void RetrieveTriviaSet( SUBLEVEL SubscriberLevel ) {
             foreach (APPDIR appDir in Enum.GetValues( typeof( APPDIR ) ).Cast<APPDIR>().ToList()) {
-                string X86AppDir = AppDirs[(int)Convert.ChangeType( appDir, appDir.GetTypeCode() )];
-                string AppDir = AppDirs[(int)Convert.ChangeType( appDir, appDir.GetType() ) + 4];
+                string X86AppDir = AppDirs[(int)appDir];
+                string AppDir = AppDirs[(int)appDir + 4];
                 if (Directory.Exists( X86AppDir ) || Directory.Exists( AppDir )) {
                     if (Directory.Exists( X86AppDir ))
                         AppDir = X86AppDir;
                     foreach (string file in GetTriviaSet( appDir.ToString(), SubscriberLevel)) {
                         if (!file.Contains( "Fastest Finger" ) || Default.GetFFFiles) {
                             string SourceFilename = "/" + GetMostRecentTriviaDir() + "/" + appDir.ToString() + "/" + file;
-                            FTP.FtpUrl = $"{"ftp.trivia-sets.example/TriviaSets2"}";
+                            FTP.FtpUrl = "ftp.trivia-sets.example/TriviaSets2";
                             FTP.GetFile( SourceFilename, AppDir, file );
                         }
                     }
@@ -232,7 +232,7 @@ namespace TriviaRetriever {
                 foreach (var file in GetTriviaSet("TLP", SubscriberLevel)) {
                     if (!file.Contains( "Fastest Finger" ) || Default.GetFFFiles) {
                         string SourceFilename = "/" + GetMostRecentTriviaDir() + "/TLP/" + file;
-                        FTP.FtpUrl = $"{"ftp.trivia-sets.example/TriviaSets2"}";
+                        FTP.FtpUrl = "ftp.trivia-sets.example/TriviaSets2";
                         FTP.GetFile( SourceFilename, AppDirs.Last(), file );
                     }
                 }
@@ -245,7 +245,7 @@ namespace TriviaRetriever {
             string LocalPath = Combine( System.Environment.GetFolderPath( Personal ), "Trivia Retriever", MostRecentDir);
             if (!Directory.Exists(LocalPath))
                 CreateDirectory( LocalPath );
-            FTP.FtpUrl = $"{"ftp.trivia-sets.example/TriviaSets2"}";
+            FTP.FtpUrl = "ftp.trivia-sets.example/TriviaSets2";
             foreach (string File in GetTriviaSet("Source",SubscriberLevel))
                     FTP.GetFile( File, LocalPath, File );
         }
@@ -261,7 +261,7 @@ namespace TriviaRetriever {
         internal async static void CatastrophicFailure() {
             MailMessage Email = new MailMessage()
             {
-                Subject = $"Trivia Retriever : Server(s) Are Down.",
+                Subject = "Trivia Retriever : Server(s) Are Down.",
                 Body = "Trivia Retriever detected that either the FTP or the Database is down ( or both ).",
                 From = new MailAddress( "support@vendor.example", "Trivia Retreiver" )
             };

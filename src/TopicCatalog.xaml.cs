@@ -26,7 +26,7 @@ namespace TriviaRetriever
 		public static TopicCatalog Instance => _Instance ?? new TopicCatalog();
 
 
-		private decimal SelectionCost => lbxUnownedTrivia.SelectedItems.Count == 0 ? 0.00M : lbxUnownedTrivia.SelectedItems.Cast<TriviaTopic>().AsEnumerable().Sum(TT => TT.RoundPrice);
+		private decimal SelectionCost => lbxUnownedTrivia.SelectedItems.Count == 0 ? 0.00M : lbxUnownedTrivia.SelectedItems.Cast<TriviaTopic>().Sum(TT => TT.RoundPrice);
 				
 		public TopicCatalog() 
 		{

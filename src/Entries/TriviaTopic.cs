@@ -50,10 +50,10 @@ namespace TriviaRetriever.Entries
 
             foreach (var app in Enum.GetValues(typeof(APPDIR)).Cast<APPDIR>().ToList())
             {
-                string    app_dir_noempty       = TRCore.AppDirs[(int)Convert.ChangeType(app, app.GetTypeCode())];
+                string    app_dir_noempty       = TRCore.AppDirs[(int)app];
                 // The alternate folder for each app sits four entries after its primary one in
                 // TRCore.AppDirs, so the enum's integer value indexes both.
-                string    app_dir_empty         = TRCore.AppDirs[(int)Convert.ChangeType(app, app.GetTypeCode()) + 4];
+                string    app_dir_empty         = TRCore.AppDirs[(int)app + 4];
                 bool      app_dir_exists        = Directory.Exists(app_dir_noempty);
                 bool      app_dir_empty_exists  = Directory.Exists(app_dir_empty);
 
@@ -64,7 +64,7 @@ namespace TriviaRetriever.Entries
                     if (app_dir_exists)
                         app_dir_empty = app_dir_noempty;
 
-                    foreach (string trivia_file in GetTriviaSet($"{Enum.GetName(typeof(APPDIR), app)}"))
+                    foreach (string trivia_file in GetTriviaSet(Enum.GetName(typeof(APPDIR), app)))
                     {
                         string on_remote_path = $@"/{Topic}/{Enum.GetName(typeof(APPDIR), app)}/{trivia_file}";
 
