@@ -242,7 +242,7 @@ namespace TriviaRetriever
                         } ) ).Task.DontBlock() );
                     break;
                 // This code string must match what TRCore raises, character for character.
-                case "ALREAYDOWNLOADED":
+                case "ALREADYDOWNLOADED":
                     Toasts.Add( 
                         this.Dispatcher.BeginInvoke( (Action)( () => {
                             TRSIcon.ShowCustomBalloon( new Popups.AlreadyDownloaded(), 

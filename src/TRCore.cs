@@ -48,14 +48,14 @@ namespace TriviaRetriever {
                                                   Combine(MyDocuments,"MelleLix","Trivia Ladder Pro","Trivia")};
         private static TRCore _Instance;
 
-        private static string _UserID;
+        private static string _Username;
         private static string _Password;
 
         internal static User LoggedInUser;
 
         public static TRCore Instance => _Instance ?? ( _Instance = new TRCore() );
         static event EventHandler<string> _Occurrence;
-        internal static string Username { get => _UserID; set => _UserID = value; }
+        internal static string Username { get => _Username; set => _Username = value; }
         internal static string Password { get => _Password; set => _Password = value; }
 
         public static void Initialize() {
@@ -142,7 +142,7 @@ namespace TriviaRetriever {
                     break;
                 default:
                     if (ErrorOnDownloaded)
-                        TList.Add(OnOccurrence("ALREAYDOWNLOADED").DontBlock());
+                        TList.Add(OnOccurrence("ALREADYDOWNLOADED").DontBlock());
                     break;
             }
             await Task.WhenAll(TList).DontBlock();

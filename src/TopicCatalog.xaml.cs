@@ -79,8 +79,8 @@ namespace TriviaRetriever
 			Int32 NewTopicSetID = (TRTables.Instance.TopicSets.AsEnumerable().Max(Row => (Int32?)Row.Field<Int32>("TriviaSetID")) ?? 0) + 1;
 			UInt32 NewTransactionTableID = (TRTables.Instance.Transactions.AsEnumerable().Max(Row => (UInt32?)Row.Field<UInt32>("id")) ?? 0) + 1;
 
-			foreach(TriviaTopic dr in lbxUnownedTrivia.SelectedItems.Cast<TriviaTopic>()) {				
-				TRTables.Instance.TopicSets.Rows.Add(new Object[] { NewTopicSetID, dr.ID });
+			foreach(TriviaTopic TT in lbxUnownedTrivia.SelectedItems.Cast<TriviaTopic>()) {				
+				TRTables.Instance.TopicSets.Rows.Add(new Object[] { NewTopicSetID, TT.ID });
 			}
 
 			TRTables.Instance.Transactions.Rows.Add(new Object[] {

@@ -50,26 +50,26 @@ namespace TriviaRetriever.Entries
 
             foreach (var app in Enum.GetValues(typeof(APPDIR)).Cast<APPDIR>().ToList())
             {
-                string    app_dir_noempty       = TRCore.AppDirs[(int)app];
+                string    x86_app_dir           = TRCore.AppDirs[(int)app];
                 // The alternate folder for each app sits four entries after its primary one in
                 // TRCore.AppDirs, so the enum's integer value indexes both.
-                string    app_dir_empty         = TRCore.AppDirs[(int)app + 4];
-                bool      app_dir_exists        = Directory.Exists(app_dir_noempty);
-                bool      app_dir_empty_exists  = Directory.Exists(app_dir_empty);
+                string    app_dir               = TRCore.AppDirs[(int)app + 4];
+                bool      x86_app_dir_exists    = Directory.Exists(x86_app_dir);
+                bool      app_dir_exists        = Directory.Exists(app_dir);
 
-                if (app_dir_exists || app_dir_empty_exists)
+                if (x86_app_dir_exists || app_dir_exists)
                 {
                     // When both folders exist the primary wins, and the alternate receives files
                     // only if the primary is absent.
-                    if (app_dir_exists)
-                        app_dir_empty = app_dir_noempty;
+                    if (x86_app_dir_exists)
+                        app_dir = x86_app_dir;
 
                     foreach (string trivia_file in GetTriviaSet(Enum.GetName(typeof(APPDIR), app)))
                     {
                         string on_remote_path = $@"/{Topic}/{Enum.GetName(typeof(APPDIR), app)}/{trivia_file}";
 
                         FTP.FtpUrl       = "ftp.setstore.example/TriviaSetsForPurchase";
-                        FTP.GetFile(on_remote_path, app_dir_empty, trivia_file);
+                        FTP.GetFile(on_remote_path, app_dir, trivia_file);
                     }
                 }
             }
